@@ -357,8 +357,8 @@ namespace renleza.Asteroid
                 a.ForceLinks = gefunden && n > 1 && richtung < 0;
                 a.ZDrehung = gefunden ? n : 0;
                 a.ZEntfernung = Z;
-                a.ZSumme = gefunden ? n + Z : 9999;
-                a.danger = (gefunden && a.MinAbstand == 0) ? a.ZSumme / 2 : a.ZSumme;
+                a.ZSumme = gefunden ? n + Z : 999;
+                a.danger = !gefunden ? 9999 : (a.MinAbstand == 0) ? a.ZSumme / 2 : a.ZSumme;
             }
         }
 
@@ -374,8 +374,8 @@ namespace renleza.Asteroid
             int richtung;
             bool gefunden = Drehschritte(-2, sync, Winkel(saucer.RadiusS, saucer.AbstandMM), out n, out Z, out richtung);
             saucer.ZDrehung = gefunden ? n : 0;
-            saucer.ZSumme = gefunden ? n + Z : 9999;
-            saucer.danger = saucer.ZSumme;
+            saucer.ZSumme = gefunden ? n + Z : 999;
+            saucer.danger = gefunden ? saucer.ZSumme : 9999;
         }
 
         /// <summary>
