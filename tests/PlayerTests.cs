@@ -15,6 +15,32 @@ using Xunit;
 
 namespace renleza.Asteroid.Tests
 {
+    // What the player writes to the console, readable while it writes.
+    internal class Mitschrift : TextWriter
+    {
+        private readonly StringBuilder text = new StringBuilder();
+
+        public override Encoding Encoding
+        {
+            get { return Encoding.UTF8; }
+        }
+
+        public override void Write(char zeichen)
+        {
+            lock (text) text.Append(zeichen);
+        }
+
+        public override void Write(string zeile)
+        {
+            lock (text) text.Append(zeile);
+        }
+
+        public override string ToString()
+        {
+            lock (text) return text.ToString();
+        }
+    }
+
     /// <summary>
     /// Plays the game server for Player.Run on a background thread: one frame for each keys packet
     /// with a new ping, echoing that ping.
@@ -28,14 +54,27 @@ namespace renleza.Asteroid.Tests
         private EndPoint absender;
         private int ping = 0;
         private int frameno = 0;
-        public StringWriter Konsole = new StringWriter();
+        public Mitschrift Konsole = new Mitschrift();
 
         public Gegenspieler(string adresse, bool konsole = true)
         {
-            Console.SetOut(konsole ? TextWriter.Synchronized(Konsole) : TextWriter.Null);
+            Console.SetOut(konsole ? Konsole : TextWriter.Null);
             server.Bind(new IPEndPoint(IPAddress.Parse(adresse), 1979));
             server.ReceiveTimeout = 3000;
-            spieler = new Thread(() => new Player(client, IPAddress.Parse(adresse)).Run());
+            // Run ends when Dispose closes the player's socket.
+            spieler = new Thread(() =>
+            {
+                try
+                {
+                    new Player(client, IPAddress.Parse(adresse)).Run();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+                catch (SocketException)
+                {
+                }
+            });
             spieler.IsBackground = true;
             spieler.Start();
         }
@@ -78,9 +117,8 @@ namespace renleza.Asteroid.Tests
 
         public void Dispose()
         {
-            spieler.Abort();
-            spieler.Join();
             client.Close();
+            spieler.Join();
             server.Close();
             Console.SetOut(alt);
         }
