@@ -71,5 +71,18 @@ namespace renleza.Asteroid.Tests
             Assert.Equal(0, eigen.eigen);
             Assert.Equal(0, eigen.Zyklus);
         }
+
+        [Fact]
+        public void Schuss_ohne_Bewegung_naht_nicht()
+        {
+            Shot s = new Shot();
+            s.set(512, 812);
+            s.calc(512, 512, 0);
+            Assert.Equal(1000, s.Zyklen);
+            // 5 units a frame toward the ship from 295 away: sqrt(295² - 144) * 8 / 40 = 58 frames.
+            s.set(512, 807);
+            s.calc(512, 512, 0);
+            Assert.Equal(58, s.Zyklen);
+        }
     }
 }

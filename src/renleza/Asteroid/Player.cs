@@ -736,7 +736,8 @@ namespace renleza.Asteroid
         }
 
         /// <summary>
-        /// Returns null when nothing is waiting, and the main loop counts that as an empty poll.
+        /// Returns null when nothing is waiting or the receive fails, and the main loop counts that
+        /// as an empty poll.
         /// ÜbertragungOK keeps the outcome of the last receive for the status line.
         /// </summary>
         public FramePacket ReceivePacket()
@@ -756,6 +757,7 @@ namespace renleza.Asteroid
             catch (Exception)
             {
                 ÜbertragungOK=false;
+                return null;
             }
             return FramePacket.FromByteArray(buffer);
         }

@@ -265,8 +265,9 @@ namespace renleza.Asteroid {
                 // Frames until the closest point: the along-track distance divided by the
                 // per-frame speed, which is sqrt(dx² + dy²) / 8. Example: distance 100, angle 0,
                 // dx 40 gives sqrt(9856) * 8 / 40 = 19. Math.Abs makes the result positive for
-                // receding shots too.
-                Zyklen = (int)(Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y - 144) * Math.Cos(Grad_Differenz / 180 * 3.141592653589793) * 8) / Math.Sqrt(dx * dx + dy * dy));
+                // receding shots too. With no motion the division gives infinity, which is held
+                // to 1000 before the cast.
+                Zyklen = (int)Math.Min(1000, Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y - 144) * Math.Cos(Grad_Differenz / 180 * 3.141592653589793) * 8) / Math.Sqrt(dx * dx + dy * dy));
                 if (Zyklen > 1000) Zyklen = 1000;
                 if (Zyklen < 0) Zyklen = 0;
                 // A sum above 64 on an axis means more than 8 units per frame, and that clears
