@@ -234,10 +234,10 @@ namespace renleza.Asteroid {
                     // Both angles use the same mapping into 0..360, so the difference is 0 when
                     // the shot heads straight at the ship. Example: an offset of (1, 0) gives 90
                     // and (-1, 0) gives 270.
-                    if (diff_x >= 0) Grad_Position = Math.Atan2(-diff_y, diff_x) * 180 / 3.141592653589793 + 90;
-                    if (diff_x < 0) Grad_Position = Math.Atan2(diff_y, -diff_x) * 180 / 3.141592653589793 + 270;
-                    if (dx >= 0) Grad_Bewegung = Math.Atan2(-dy, dx) * 180 / 3.141592653589793 + 90;
-                    if (dx < 0) Grad_Bewegung = Math.Atan2(dy, -dx) * 180 / 3.141592653589793 + 270;
+                    if (diff_x >= 0) Grad_Position = Math.Atan2(-diff_y, diff_x) * 180 / Math.PI + 90;
+                    if (diff_x < 0) Grad_Position = Math.Atan2(diff_y, -diff_x) * 180 / Math.PI + 270;
+                    if (dx >= 0) Grad_Bewegung = Math.Atan2(-dy, dx) * 180 / Math.PI + 90;
+                    if (dx < 0) Grad_Bewegung = Math.Atan2(dy, -dx) * 180 / Math.PI + 270;
                     Grad_Differenz = Grad_Position - Grad_Bewegung;
                     if (Grad_Differenz > 180) Grad_Differenz -= 360;
                     if (Grad_Differenz < -180) Grad_Differenz += 360;
@@ -246,7 +246,7 @@ namespace renleza.Asteroid {
                 // Example: a distance of 100 at 30 degrees gives 50. Receding shots get 9999,
                 // which the clamp below turns into 1000.
                 if (Math.Abs(Grad_Differenz) < 90) {
-                    MinAbstand = (int)Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y) * Math.Sin(Grad_Differenz / 180 * 3.141592653589793));
+                    MinAbstand = (int)Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y) * Math.Sin(Grad_Differenz / 180 * Math.PI));
                 } else
                     MinAbstand = 9999;
                 AbstandMM = (int)Math.Sqrt(diff_x * diff_x + diff_y * diff_y);
@@ -267,7 +267,7 @@ namespace renleza.Asteroid {
                 // dx 40 gives sqrt(9856) * 8 / 40 = 19. Math.Abs makes the result positive for
                 // receding shots too. With no motion the division gives infinity, which is held
                 // to 1000 before the cast.
-                Zyklen = (int)Math.Min(1000, Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y - 144) * Math.Cos(Grad_Differenz / 180 * 3.141592653589793) * 8) / Math.Sqrt(dx * dx + dy * dy));
+                Zyklen = (int)Math.Min(1000, Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y - 144) * Math.Cos(Grad_Differenz / 180 * Math.PI) * 8) / Math.Sqrt(dx * dx + dy * dy));
                 if (Zyklen > 1000) Zyklen = 1000;
                 if (Zyklen < 0) Zyklen = 0;
                 // A sum above 64 on an axis means more than 8 units per frame, and that clears
