@@ -105,7 +105,7 @@ namespace renleza.Asteroid
                     // ping echo, the gap and latency are measured and packetNo resyncs to what the
                     // server sent.
                     char nsoll = (char)(packetNo + 1);
-                    packetNo = (char)nsoll;
+                    packetNo = nsoll;
                     if (framePacket.frameno!=nsoll || framePacket.ping!=keysPacket.ping)
                     {
                         // Latency is pings sent minus the ping echoed. Sent 7 and echoed 5 gives
@@ -473,16 +473,16 @@ namespace renleza.Asteroid
                         // Compares the distance to the nearest side edge (512 - |x-512|) with 384
                         // - |y-512|. At x 100, y 500 that is 100 against 372, so the side branch
                         // applies and x below 512 targets 270.
-                        if ((int)512-Math.Abs(game.ship_x-512)<((int)384-Math.Abs(game.ship_y-512)))
+                        if (512-Math.Abs(game.ship_x-512)<(384-Math.Abs(game.ship_y-512)))
                         {
                             if (game.ship_x<512)
                             {
-                                if (game.WinkelDifferenz((int)270,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
+                                if (game.WinkelDifferenz(270,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
                                 {
                                     keysPacket.right(true);
                                     game.AddSync=1;
                                 }
-                                if (game.WinkelDifferenz((int)270,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
+                                if (game.WinkelDifferenz(270,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
                                 {
                                     keysPacket.left(true);
                                     game.AddSync=-1;
@@ -490,12 +490,12 @@ namespace renleza.Asteroid
                             }
                             if (game.ship_x>512)
                             {
-                                if (game.WinkelDifferenz((int)90,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
+                                if (game.WinkelDifferenz(90,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
                                 {
                                     keysPacket.right(true);
                                     game.AddSync=1;
                                 }
-                                if (game.WinkelDifferenz((int)90,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
+                                if (game.WinkelDifferenz(90,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
                                 {
                                     keysPacket.left(true);
                                     game.AddSync=-1;
@@ -506,12 +506,12 @@ namespace renleza.Asteroid
                         {
                             if (game.ship_y<512)
                             {
-                                if (game.WinkelDifferenz((int)180,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
+                                if (game.WinkelDifferenz(180,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
                                 {
                                     keysPacket.right(true);
                                     game.AddSync=1;
                                 }
-                                if (game.WinkelDifferenz((int)180,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
+                                if (game.WinkelDifferenz(180,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
                                 {
                                     keysPacket.left(true);
                                     game.AddSync=-1;
@@ -519,12 +519,12 @@ namespace renleza.Asteroid
                             }
                             if (game.ship_y>512)
                             {
-                                if (game.WinkelDifferenz((int)0,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
+                                if (game.WinkelDifferenz(0,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))>1)
                                 {
                                     keysPacket.right(true);
                                     game.AddSync=1;
                                 }
-                                if (game.WinkelDifferenz((int)0,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
+                                if (game.WinkelDifferenz(0,game.Winkel(game.SYNC.get_ship_dx(game.SSync),game.SYNC.get_ship_dy(game.SSync)))<-1)
                                 {
                                     keysPacket.left(true);
                                     game.AddSync=-1;
@@ -594,8 +594,8 @@ namespace renleza.Asteroid
                    // 10 bits of the second, and the top four bits of the second word are kept as
                    // the size that tags the next asteroid or saucer.
                    case 10:
-                       ya = (int)(vectorram2[i] & 1023);
-                       xa = (int)(vectorram2[i+1] & 1023);
+                       ya = vectorram2[i] & 1023;
+                       xa = vectorram2[i+1] & 1023;
                        groesse=vectorram2[i+1]>>12;
                        break;
                    case 11:
@@ -686,9 +686,9 @@ namespace renleza.Asteroid
                     // sign, so 1024|5 gives -5. The top four bits of the second word are
                     // linecoden.
                     default:
-                      dy = (int)(vectorram2[i] & 1023);
+                      dy = vectorram2[i] & 1023;
                       if ((vectorram2[i] & 1024)!=0) dy=-dy;
-                      dx = (int)(vectorram2[i+1] & 1023);
+                      dx = vectorram2[i+1] & 1023;
                       if ((vectorram2[i+1] & 1024)!=0) dx=-dx;
                       int linecoden = vectorram2[i+1]>>12;
                       // A zero-length vector with linecoden 15 draws a dot, which is taken as a
@@ -713,8 +713,8 @@ namespace renleza.Asteroid
                                   game.ship_present=true;
                                   game.ship_x=xa;
                                   game.ship_y=ya;
-                                  game.ship_dx=(int)(dx_-dx);
-                                  game.ship_dy=(int)(dy_-dy);
+                                  game.ship_dx=dx_-dx;
+                                  game.ship_dy=dy_-dy;
                                   phase=phase+1;
                                  break;
                           }
@@ -745,13 +745,12 @@ namespace renleza.Asteroid
             if (mySocket.Available == 0)
                 return null;
 
-            int read = 0;
             EndPoint senderRemote = new IPEndPoint(server_ip, 1979);
             // The buffer is sized to the bytes queued at this moment.
             byte[] buffer = new byte[mySocket.Available];
             try
             {
-                read = mySocket.ReceiveFrom(buffer, ref senderRemote);
+                mySocket.ReceiveFrom(buffer, ref senderRemote);
                 ÜbertragungOK=true;
             }
             catch (Exception)
@@ -766,14 +765,14 @@ namespace renleza.Asteroid
         {
             byte[] buf = packet.ToByteArray();
             // Every packet goes to port 1979 on the server address.
-            int p = mySocket.SendTo(buf, buf.Length,
+            mySocket.SendTo(buf, buf.Length,
                 SocketFlags.None, new IPEndPoint(server_ip, 1979));
         }
 
         private void SendPacketName(KeysPacket packet)
         {
             byte[] buf = packet.ToByteArrayName();
-            int p = mySocket.SendTo(buf, buf.Length,
+            mySocket.SendTo(buf, buf.Length,
                 SocketFlags.None, new IPEndPoint(server_ip, 1979));
         }
 
@@ -896,7 +895,7 @@ namespace renleza.Asteroid
             {
                 // Points per frame include 100000 per display wrap. Multiplied by 18000 this gives
                 // the projection shown at column 110.
-                Punkte_pro_Frame=(double)(game.Punkte+(double)game.HTPunkte*100000)/(double)game.AnzFrames;
+                Punkte_pro_Frame=(game.Punkte+(double)game.HTPunkte*100000)/game.AnzFrames;
                 // Lost ships assume one extra ship per 10000 points on top of three. Score 25000
                 // with 2 ships gives 2 + 3 - 2 = 3.
                 Unterschied_zu_3=((game.Punkte+(int)game.HTPunkte*100000)/10000)+3-game.Schiffe;
@@ -1044,7 +1043,7 @@ namespace renleza.Asteroid
             int Unterschied_zu_3=0;
             if (game.AnzFrames>0) 
             {
-                Punkte_pro_Frame=(double)(game.Punkte+(double)game.HTPunkte*100000)/(double)game.AnzFrames;
+                Punkte_pro_Frame=(game.Punkte+(double)game.HTPunkte*100000)/game.AnzFrames;
                 Unterschied_zu_3=((game.Punkte+(int)game.HTPunkte*100000)/10000)+3-game.Schiffe;
             }
             FileWrite.Frame("Sekunden: "+Sekunden.ToString("000000")+
@@ -1115,7 +1114,7 @@ namespace renleza.Asteroid
             double Punkte_pro_Frame=0;
             if (game.AnzFrames>120)
             {
-                Punkte_pro_Frame=(double)(game.Punkte+(double)game.HTPunkte*100000)/(double)game.AnzFrames;
+                Punkte_pro_Frame=(game.Punkte+(double)game.HTPunkte*100000)/game.AnzFrames;
             }
             System.Console.SetCursorPosition(85,13);
             System.Console.WriteLine("RU Frame Punkte LI JU DURCH AUS");
