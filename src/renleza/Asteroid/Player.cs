@@ -39,14 +39,13 @@ namespace renleza.Asteroid
             int Punkte_alt = 0;
             int Runden_alt = 0;
 
-            // Ticks are 100 ns, so dividing by 10000 gives milliseconds.
-            ms = DateTime.UtcNow.Ticks / 10000;
+            ms = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
             ms_alt = ms;
             game.clear();
             Ausgabe_Init(game);
             while (true)
             {
-                ms = DateTime.UtcNow.Ticks / 10000;
+                ms = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
                 // With no ships, or after more than 100 ms without a frame, the name packet and
                 // then the keys are sent again so the exchange restarts after silence. ms_alt is
                 // reset on every frame, so the 100 ms counts from the last frame or resend.
@@ -55,7 +54,7 @@ namespace renleza.Asteroid
                     SendPacketName(keysPacket);
                     Thread.Sleep(1);
                     SendPacket(keysPacket);
-                    ms_alt=DateTime.UtcNow.Ticks / 10000;
+                    ms_alt=DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
                 }
                 Ausgabe_immer(game);
                 // loop is 0 only right after a frame was handled, so the ping advances and keys
@@ -94,7 +93,7 @@ namespace renleza.Asteroid
                 else
                 {
                     // Restarts the 100 ms silence timer because a frame arrived.
-                    ms_alt = DateTime.UtcNow.Ticks / 10000;
+                    ms_alt = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
                     game.run=true;
                     // Keys are rebuilt from scratch every frame, so a key is held only while a
                     // branch below sets it again.
@@ -138,13 +137,12 @@ namespace renleza.Asteroid
                     // A falling score after 100 s is taken as the score display wrapping. HTPunkte
                     // counts the wraps and is added as 100000 each, so 99950 followed by 20 totals
                     // 100020.
-                    if (Punkte_alt>game.Punkte && game.Ticks/10000000>100) game.HTPunkte=game.HTPunkte+1;
+                    if (Punkte_alt>game.Punkte && game.Ticks/TimeSpan.TicksPerSecond>100) game.HTPunkte=game.HTPunkte+1;
 
                     if (game.Schiffe>0)
                     {
                         game.Ticks=DateTime.UtcNow.Ticks-game.TicksStart;
-                        // Ticks divided by 10000000 gives whole seconds.
-                        Sekunden=game.Ticks/10000000;
+                        Sekunden=game.Ticks/TimeSpan.TicksPerSecond;
                         // Skipped frames are added so AnzFrames follows game time, not packets
                         // received.
                         game.AnzFrames=game.AnzFrames+1+game.Frames;
@@ -893,8 +891,8 @@ namespace renleza.Asteroid
             int Unterschied_zu_3=0;
             if (game.AnzFrames>0) 
             {
-                // Points per frame include 100000 per display wrap. Multiplied by 18000 this gives
-                // the projection shown at column 110.
+                // Points per frame include 100000 per display wrap. Multiplied by FrameLimit this
+                // gives the projection shown at column 110.
                 Punkte_pro_Frame=(game.Punkte+(double)game.HTPunkte*100000)/game.AnzFrames;
                 // Lost ships assume one extra ship per 10000 points on top of three. Score 25000
                 // with 2 ships gives 2 + 3 - 2 = 3.
@@ -909,7 +907,7 @@ namespace renleza.Asteroid
             System.Console.SetCursorPosition(85,1);
             System.Console.WriteLine(Punkte_pro_Frame.ToString("f3"));
             System.Console.SetCursorPosition(110,1);
-            System.Console.WriteLine((Punkte_pro_Frame*18000).ToString("000000"));
+            System.Console.WriteLine((Punkte_pro_Frame*game.FrameLimit).ToString("000000"));
             System.Console.SetCursorPosition(17,3);
             System.Console.WriteLine(game.JumpsA.ToString("000"));
             System.Console.SetCursorPosition(17,4);
@@ -1050,7 +1048,7 @@ namespace renleza.Asteroid
                                   "      Frame: "+game.AnzFrames.ToString("0000000")+
                                   "      Punkte: "+(game.Punkte+(int)game.HTPunkte*100000).ToString("00000000")+
                                   "        Punkte pro Frame: "+Punkte_pro_Frame.ToString("f3")+
-                                  "      Hochrechnung: "+(Punkte_pro_Frame*18000).ToString("000000"));
+                                  "      Hochrechnung: "+(Punkte_pro_Frame*game.FrameLimit).ToString("000000"));
             FileWrite.Frame("Schiff:   "+game.ship_x.ToString("0000")+" "+
                                        game.ship_y.ToString("0000")+" "+
                                        game.ship.dx.ToString("+0000;-0000")+" "+
