@@ -585,8 +585,8 @@ namespace renleza.Asteroid
             for (int i=1;i<513;i++)
             {
                 // The top four bits of each word are the opcode, and the low bits are its operand.
-                int code2=vectorram2[i]>>12;
-                 switch (code2)
+                int opcode=vectorram2[i]>>12;
+                 switch (opcode)
                  {
                    // Opcode 10 moves the beam. y is the low 10 bits of the first word, x the low
                    // 10 bits of the second, and the top four bits of the second word are kept as
@@ -698,7 +698,7 @@ namespace renleza.Asteroid
                       // The ship is found from two opcode-6 vectors in a row with linecoden 12 and
                       // both components nonzero. The first is stored, and the second fixes the
                       // position and a heading given by the difference of the two.
-                      if ((code2==6) && (linecoden==12) && (dy!=0) && (dx!=0))
+                      if ((opcode==6) && (linecoden==12) && (dy!=0) && (dx!=0))
                       {
                           switch (phase)
                           {
@@ -721,15 +721,15 @@ namespace renleza.Asteroid
                       // A vector that doesn't qualify between the two resets phase 1 to 0, so only
                       // an adjacent pair counts. Once phase is 2, later vectors can't move the
                       // ship.
-                      if (!((code2==6) && (linecoden==12) && (dy!=0) && (dx!=0)))
+                      if (!((opcode==6) && (linecoden==12) && (dy!=0) && (dx!=0)))
                       {
                           if (phase==1) phase=0;
                       }
                       break;
                 }
                  // Opcodes 10 and below use two words, so the second word is skipped here.
-                 if ((code2 <= 10)) i++;
-                 if ((code2 == 14)) i++;
+                 if ((opcode <= 10)) i++;
+                 if ((opcode == 14)) i++;
             }
         }
 
