@@ -268,7 +268,6 @@ namespace renleza.Asteroid {
                 // receding shots too. With no motion the division gives infinity, which is held
                 // to 1000 before the cast.
                 Zyklen = (int)Math.Min(1000, Math.Abs(Math.Sqrt(diff_x * diff_x + diff_y * diff_y - 144) * Math.Cos(Grad_Differenz / 180 * Math.PI) * 8) / Math.Sqrt(dx * dx + dy * dy));
-                if (Zyklen > 1000) Zyklen = 1000;
                 if (Zyklen < 0) Zyklen = 0;
                 // A sum above 64 on an axis means more than 8 units per frame, and that clears
                 // eigen.
